@@ -1,0 +1,84 @@
+using ExcelWebApp.Context;
+using ExcelWebApp.Entites;
+using ExcelWebApp.Models;
+using Microsoft.AspNetCore.Http.HttpResults;
+using Microsoft.AspNetCore.Mvc;
+using System.Diagnostics;
+using System.Security.Cryptography;
+
+namespace ExcelWebApp.Controllers
+{
+    public class HomeController : Controller
+    {
+      public IActionResult Index()
+        {
+            return View();
+        }
+
+
+
+        public IActionResult Mydata()
+        {
+            var contxt = new ExcelContext();
+            var Data = contxt.Users.ToList();
+            return View(Data);
+
+        }
+
+        public IActionResult ExportExcel()
+        {
+            var Context = new ExcelContext();
+            var list = Context.Users.ToList();
+            var fileName = "sample.xls";
+            var ex_File = new ExcelLibrary.SpreadSheet.Workbook();
+            var sheet = new ExcelLibrary.SpreadSheet.Worksheet("Table");
+            for(int i = 0;i < list.Count; i++)
+            {
+                sheet.Cells[i, 0] = new ExcelLibrary.SpreadSheet.Cell(list[i].Name);
+                sheet.Cells[i, 1] = new ExcelLibrary.SpreadSheet.Cell(list[i].family);
+                sheet.Cells[i, 2] = new ExcelLibrary.SpreadSheet.Cell(list[i].Email);
+                sheet.Cells[i, 3] = new ExcelLibrary.SpreadSheet.Cell(list[i].number);
+            }
+            ex_File.Worksheets.Add(sheet);
+            var stream = new MemoryStream();
+            ex_File.Save(stream);
+         return File(stream.ToArray(), "application/vnd.ms-excel", fileName);
+
+        }
+
+
+        [HttpPost]
+        public IActionResult UploadExcel(IFormFile file)
+        {
+            var excelball = new ExcelLibrary.SpreadSheet.Workbook();
+            excelball = ExcelLibrary.SpreadSheet.Workbook.Load(file.OpenReadStream());
+            var sheet = excelball.Worksheets[0];
+            var context = new ExcelContext();
+            for(int i = 0; i <= sheet.Cells.LastRowIndex;i++)
+            {
+                var row = sheet.Cells.GetRow(i);
+                var User = new User();
+                User.Name = row.GetCell(0).StringValue;
+                User.family = row.GetCell(1).StringValue;
+                User.Email = row.GetCell(2).StringValue;
+                User.number = row.GetCell(3).StringValue;
+
+                context.Users.Add(User);
+            }
+            context.SaveChanges();
+
+
+            return View();
+        }
+        public IActionResult Privacy()
+        {
+            return View();
+        }
+
+        [ResponseCache(Duration = 0, Location = ResponseCacheLocation.None, NoStore = true)]
+        public IActionResult Error()
+        {
+            return View(new ErrorViewModel { RequestId = Activity.Current?.Id ?? HttpContext.TraceIdentifier });
+        }
+    }
+}
