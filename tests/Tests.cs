@@ -52,9 +52,14 @@ public class LibraryTests
     }
 }
 
-public class WebTests(WebApplicationFactory<Program> factory) : IClassFixture<WebApplicationFactory<Program>>
+public class ProductionFactory : WebApplicationFactory<Program>
 {
-    readonly HttpClient client = factory.WithWebHostBuilder(builder => builder.UseEnvironment("Production")).CreateClient();
+    protected override void ConfigureWebHost(IWebHostBuilder builder) => builder.UseEnvironment("Production");
+}
+
+public class WebTests(ProductionFactory factory) : IClassFixture<ProductionFactory>
+{
+    readonly HttpClient client = factory.CreateClient();
 
     [Theory]
     [InlineData("/", "name=\"file\"")]
