@@ -14,7 +14,7 @@ public class OleDbConnectionStringBuilder : DbConnectionStringBuilder
     public string DataSource { set => this["Data Source"] = value; }
 }
 
-public class OleDbConnection(string connectionString)
+public class OleDbConnection(string connectionString) : IDisposable
 {
     internal IWorkbook? Workbook { get; private set; }
 
@@ -24,9 +24,11 @@ public class OleDbConnection(string connectionString)
         using var stream = File.OpenRead((string)builder["Data Source"]);
         Workbook = new HSSFWorkbook(stream);
     }
+
+    public void Dispose() => Workbook?.Close();
 }
 
-public class OleDbDataAdapter(string selectCommandText, OleDbConnection connection)
+public class OleDbDataAdapter(string selectCommandText, OleDbConnection connection) : ComponentModel.Component
 {
     // "select * from [Sheet1$A1:D]": an end without a row number goes to the sheet's last row.
     public int Fill(DataTable table)

@@ -72,6 +72,7 @@ public class WebTests(ProductionFactory factory) : IClassFixture<ProductionFacto
         string[] names = [Guid.NewGuid().ToString(), Guid.NewGuid().ToString()];
         var upload = new MultipartFormDataContent { { new ByteArrayContent(LibraryTests.Xls([names[0], "f", "e", "1"], [names[1], "f", "e", "2"])), "file", "u.xls" } };
         (await client.PostAsync("/Home/UploadExcel", upload)).EnsureSuccessStatusCode();
+        Assert.Equal(400, (int)(await client.PostAsync("/Home/UploadExcel", new MultipartFormDataContent { { new StringContent(""), "other" } })).StatusCode);
         var page = await client.GetStringAsync("/Home/Mydata");
         Assert.Contains($"<td>{names[1]}</td><td>f</td><td>e</td><td>2</td>", page);
         Assert.Contains(names[0], page);
@@ -83,9 +84,9 @@ public class WebTests(ProductionFactory factory) : IClassFixture<ProductionFacto
     }
 
     [Fact]
-    public async Task UploadWithoutFileShowsTheErrorPage()
+    public async Task UploadOfABrokenFileShowsTheErrorPage()
     {
-        var response = await client.PostAsync("/Home/UploadExcel", new MultipartFormDataContent { { new StringContent(""), "other" } });
+        var response = await client.PostAsync("/Home/UploadExcel", new MultipartFormDataContent { { new ByteArrayContent([1]), "file", "u.xls" } });
         Assert.Equal(500, (int)response.StatusCode);
         Assert.Contains("Request ID:", await response.Content.ReadAsStringAsync());
     }

@@ -16,12 +16,12 @@ public class AddExcelClass
         // HDR=NO keeps the first row as data; IMEX=1 reads mixed columns as text.
         builder["Extended Properties"] = "Excel 8.0;HDR=NO;IMEX=1";
 
-        System.Data.OleDb.OleDbConnection eAccess =
+        using System.Data.OleDb.OleDbConnection eAccess =
         new System.Data.OleDb.OleDbConnection(builder.ConnectionString);
 
         eAccess.Open();
 
-        System.Data.OleDb.OleDbDataAdapter adcmd =
+        using System.Data.OleDb.OleDbDataAdapter adcmd =
         new System.Data.OleDb.OleDbDataAdapter("select * from [Sheet1$A1:D]", eAccess);
 
         System.Data.DataTable datatable = new System.Data.DataTable();

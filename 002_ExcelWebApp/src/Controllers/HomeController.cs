@@ -19,7 +19,7 @@ namespace ExcelWebApp.Controllers
 
         public IActionResult Mydata()
         {
-            var contxt = new ExcelContext();
+            using var contxt = new ExcelContext();
             var Data = contxt.Users.ToList();
             return View(Data);
 
@@ -27,7 +27,7 @@ namespace ExcelWebApp.Controllers
 
         public IActionResult ExportExcel()
         {
-            var Context = new ExcelContext();
+            using var Context = new ExcelContext();
             var list = Context.Users.ToList();
             var fileName = "sample.xls";
             var ex_File = new ExcelLibrary.SpreadSheet.Workbook();
@@ -50,10 +50,11 @@ namespace ExcelWebApp.Controllers
         [HttpPost]
         public IActionResult UploadExcel(IFormFile file)
         {
+            if (file is null) return BadRequest();
             var excelball = new ExcelLibrary.SpreadSheet.Workbook();
             excelball = ExcelLibrary.SpreadSheet.Workbook.Load(file.OpenReadStream());
             var sheet = excelball.Worksheets[0];
-            var context = new ExcelContext();
+            using var context = new ExcelContext();
             for(int i = 0; i <= sheet.Cells.LastRowIndex;i++)
             {
                 var row = sheet.Cells.GetRow(i);
