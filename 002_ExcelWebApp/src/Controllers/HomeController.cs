@@ -51,9 +51,8 @@ namespace ExcelWebApp.Controllers
         public IActionResult UploadExcel(IFormFile file)
         {
             if (file is null) return BadRequest();
-            var excelball = new ExcelLibrary.SpreadSheet.Workbook();
-            excelball = ExcelLibrary.SpreadSheet.Workbook.Load(file.OpenReadStream());
-            var sheet = excelball.Worksheets[0];
+            var workbook = ExcelLibrary.SpreadSheet.Workbook.Load(file.OpenReadStream());
+            var sheet = workbook.Worksheets[0];
             using var context = new ExcelContext();
             for(int i = 0; i <= sheet.Cells.LastRowIndex;i++)
             {
