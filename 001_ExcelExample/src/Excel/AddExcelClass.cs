@@ -16,16 +16,16 @@ public class AddExcelClass
         // HDR=NO keeps the first row as data; IMEX=1 reads mixed columns as text.
         builder["Extended Properties"] = "Excel 8.0;HDR=NO;IMEX=1";
 
-        using System.Data.OleDb.OleDbConnection eAccess =
+        using System.Data.OleDb.OleDbConnection connection =
         new System.Data.OleDb.OleDbConnection(builder.ConnectionString);
 
-        eAccess.Open();
+        connection.Open();
 
-        using System.Data.OleDb.OleDbDataAdapter adcmd =
-        new System.Data.OleDb.OleDbDataAdapter("select * from [Sheet1$A1:D]", eAccess);
+        using System.Data.OleDb.OleDbDataAdapter adapter =
+        new System.Data.OleDb.OleDbDataAdapter("select * from [Sheet1$A1:D]", connection);
 
         System.Data.DataTable datatable = new System.Data.DataTable();
-        adcmd.Fill(datatable);
+        adapter.Fill(datatable);
         return datatable.DefaultView;
     }
 

@@ -19,8 +19,8 @@ namespace ExcelWebApp.Controllers
 
         public IActionResult Mydata()
         {
-            using var contxt = new ExcelContext();
-            var Data = contxt.Users.ToList();
+            using var context = new ExcelContext();
+            var Data = context.Users.ToList();
             return View(Data);
 
         }
