@@ -1,10 +1,8 @@
 using ExcelWebApp.Context;
 using ExcelWebApp.Entites;
 using ExcelWebApp.Models;
-using Microsoft.AspNetCore.Http.HttpResults;
 using Microsoft.AspNetCore.Mvc;
 using System.Diagnostics;
-using System.Security.Cryptography;
 
 namespace ExcelWebApp.Controllers
 {
